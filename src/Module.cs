@@ -890,11 +890,11 @@ internal partial class Module
     public unsafe static int main(int argc, sbyte** argv)
     {
         fl_register_images();
-        // Any extra command-line argument switches to the batch path, which never opens a window
-        // and returns 0 whatever the outcome.
+        // Any extra command-line argument switches to the batch path, which never opens a window;
+        // its result is the exit code.
         if (argc > 1)
         {
-            mainEdgeDetection(argc, argv);
+            return mainEdgeDetection(argc, argv);
         }
         else
         {
@@ -946,11 +946,10 @@ internal partial class Module
             UISetDocument(createdUI, doc);
             DocSetUI(doc, ui);
             pk(3);
-            nv(ui);
+            UIShow(ui);
             // The return value of pj becomes the process exit code for the windowed path.
             return pj();
         }
-        return 0;
     }
 
     /// <summary>
@@ -1068,4 +1067,48 @@ internal partial class Module
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static uint _mainCRTStartup();
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static std.c* iy(std.c* p0, sbyte* p1, uint p2);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static std.c* iy(std.c* p0, std.c* p1, uint p2, uint p3);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static std.al._Node* ku(std.u* p0, int* p1);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void lo(std.u.const_iterator* p0);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void ly(std.u.const_iterator* p0);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void il(std.i* p0, sbyte p1);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void im(std.i* p0);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void hq(int p0);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static Fl_RGB_Image* pp(Fl_RGB_Image* p0, byte* p1, int p2, int p3, int p4, int p5);
+
+    [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+    [SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void pq(Fl_Image* p0, int p1, int p2);
+
+    public unsafe static PROJECT1Doc* doc;
+
+    public unsafe static PROJECT1UI* ui;
 }

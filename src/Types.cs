@@ -1,0 +1,78 @@
+using System.Runtime.InteropServices;
+
+// The classes of the 32-bit program that src/Module.cs only reaches through pointers and fixed
+// offsets: opaque, each with the size that its offsets imply (1 where the class is empty).
+
+namespace std
+{
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct b { }
+    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct c { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct i
+    {
+        [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct sentry { }
+    }
+    [StructLayout(LayoutKind.Sequential, Size = 12)]
+    internal struct u
+    {
+        [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct iterator { }
+        [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct const_iterator { }
+    }
+    [StructLayout(LayoutKind.Sequential, Size = 12)]
+    internal struct al
+    {
+        [StructLayout(LayoutKind.Sequential, Size = 20)] internal struct _Node { }
+    }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ad { }
+    [StructLayout(LayoutKind.Sequential, Size = 52)] internal struct ah { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct ai { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct aj { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ak { }
+    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct am { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct ao { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ap { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct aq { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct at { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct au { }
+    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct ios_base { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct locale { }
+    [StructLayout(LayoutKind.Sequential, Size = 40)] internal struct logic_error { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Lockit { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Mutex { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct _String_base { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Timevec { }
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct _iobuf { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct _s__ThrowInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct exception { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct type_info { }
+
+/// <summary>
+/// Width, height and bands. Passed by value to oq, so it has real fields: a struct with none is
+/// not passed in registers the way the native side expects.
+/// </summary>
+internal struct CShape
+{
+    private int width, height, bands;
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CRefCntMem { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct CImage { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct n { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct q { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct ab { }
+
+[StructLayout(LayoutKind.Sequential, Size = 60)] internal struct Fl_Widget { }
+[StructLayout(LayoutKind.Sequential, Size = 60)] internal struct Fl_Group { }
+[StructLayout(LayoutKind.Sequential, Size = 132)] internal struct Fl_Window { }
+[StructLayout(LayoutKind.Sequential, Size = 132)] internal struct Fl_Double_Window { }
+[StructLayout(LayoutKind.Sequential, Size = 60)] internal struct Fl_Menu_ { }
+[StructLayout(LayoutKind.Sequential, Size = 60)] internal struct Fl_Menu_Bar { }
+[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct Fl_Menu_Item { }
+[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct Fl_Image { }
+[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct Fl_Shared_Image { }
+[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct Fl_RGB_Image { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct PROJECT1Doc { }
+[StructLayout(LayoutKind.Sequential, Size = 20)] internal struct PROJECT1UI { }
+[StructLayout(LayoutKind.Sequential, Size = 136)] internal struct ImageView { }
