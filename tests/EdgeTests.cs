@@ -11,19 +11,24 @@ public unsafe class EdgeTests
 {
     private static readonly string Folder = Directory.CreateTempSubdirectory().FullName;
 
-    /// <summary>A binary PGM of the given size, black but for squares of the given brightness.</summary>
-    private static string WriteImage(string name, int width, int height, params (int left, int top, int size, byte value)[] squares)
+    /// <summary>
+    /// A binary PGM (a PPM, with the three channels alike, when the name says .ppm) of the given
+    /// size, black but for rectangles of the given brightness.
+    /// </summary>
+    internal static string WriteImage(string name, int width, int height, params (int left, int top, int right, int bottom, byte value)[] rectangles)
     {
         var pixels = new byte[width * height];
-        foreach (var (left, top, size, value) in squares)
+        foreach (var (left, top, right, bottom, value) in rectangles)
         {
-            for (int y = top; y < top + size; y++)
+            for (int y = top; y < bottom; y++)
             {
-                Array.Fill(pixels, value, y * width + left, size);
+                Array.Fill(pixels, value, y * width + left, right - left);
             }
         }
         string path = Path.Combine(Folder, name);
-        File.WriteAllBytes(path, System.Text.Encoding.ASCII.GetBytes($"P5\n{width} {height}\n255\n").Concat(pixels).ToArray());
+        bool colour = name.EndsWith(".ppm");
+        byte[] header = System.Text.Encoding.ASCII.GetBytes($"P{(colour ? 6 : 5)}\n{width} {height}\n255\n");
+        File.WriteAllBytes(path, header.Concat(colour ? pixels.SelectMany(value => new[] { value, value, value }) : pixels).ToArray());
         return path;
     }
 
@@ -51,7 +56,7 @@ public unsafe class EdgeTests
     [Fact]
     public void BatchJobWritesTheSquaresOutline()
     {
-        string input = WriteImage("square.pgm", 24, 24, (8, 8, 8, 255));
+        string input = WriteImage("square.ppm", 24, 24, (8, 8, 16, 16, 255));
         string output = Path.Combine(Folder, "square-edges.pgm");
         Assert.Equal(0, RunMain(input, output));
         byte[] pixels = File.ReadAllBytes(output)[13..];
@@ -67,7 +72,7 @@ public unsafe class EdgeTests
     [Fact]
     public void BatchJobRefusesWhatItCannotDo()
     {
-        string input = WriteImage("refused.pgm", 24, 24, (8, 8, 8, 255));
+        string input = WriteImage("refused.pgm", 24, 24, (8, 8, 16, 16, 255));
         Assert.Equal(1, RunMain(input));
         Assert.Equal(1, RunMain(input, Path.Combine(Folder, "never.pgm"), "5"));
         File.WriteAllText(Path.Combine(Folder, "text.png"), "not an image");
@@ -79,17 +84,22 @@ public unsafe class EdgeTests
     [Fact]
     public void EachStepWritesItsStage()
     {
-        // A bright square, and a dim one whose edges stay below the strong threshold.
-        string input = WriteImage("two.pgm", 24, 24, (2, 2, 8, 255), (14, 14, 8, 40));
+        // Below, a ramp from 255 to 25 left to right, whose top edge fades from strong to weak;
+        // above, a dim square whose edges are weak throughout.
+        var ramp = Enumerable.Range(0, 24).Select(x => (x, 12, x + 1, 24, (byte)(255 - 10 * x)));
+        string input = WriteImage("ramp.pgm", 24, 24, ramp.Append((14, 1, 21, 7, (byte)40)).ToArray());
         byte[] smoothed = Edges(input, "1"), gradient = Edges(input, "2"), thin = Edges(input, "3"), edges = Edges(input, "4");
-        Assert.Equal(255, smoothed[5 * 24 + 5]);
+        Assert.Equal(40, smoothed[3 * 24 + 17]);
         Assert.Contains(smoothed, value => value > 0 && value < 255);
         Assert.Equal(255, gradient.Max());
         Assert.True(thin.Count(value => value > 0) < gradient.Count(value => value > 0) / 2);
         Assert.All(edges, value => Assert.True(value == 0 || value == 255));
-        // Hysteresis: the bright square's outline stays, the dim one's is dropped though thinning kept it.
-        Assert.Equal(255, Math.Max(edges[5 * 24 + 1], edges[5 * 24 + 2]));
-        Assert.True(thin.Skip(12 * 24).Any(value => value > 0));
-        Assert.All(edges.Skip(12 * 24), value => Assert.Equal(0, value));
+        // Hysteresis: the ramp's edge stays to its weak end, joined to the strong part; the
+        // square's is dropped, though thinning kept it.
+        Assert.InRange(Math.Max(thin[11 * 24 + 22], thin[12 * 24 + 22]), 25, 59);
+        Assert.Equal(255, Math.Max(edges[11 * 24 + 22], edges[12 * 24 + 22]));
+        Assert.Equal(255, Math.Max(edges[11 * 24], edges[12 * 24]));
+        Assert.Contains(thin.Take(9 * 24), value => value > 0);
+        Assert.All(edges.Take(9 * 24), value => Assert.Equal(0, value));
     }
 }

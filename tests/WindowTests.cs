@@ -24,20 +24,7 @@ public unsafe class WindowTests
         }
     }
 
-    private static string SquareImage()
-    {
-        string path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "square.pgm");
-        byte[] pixels = new byte[20 * 10];
-        for (int y = 3; y < 7; y++)
-        {
-            for (int x = 5; x < 15; x++)
-            {
-                pixels[y * 20 + x] = 200;
-            }
-        }
-        File.WriteAllBytes(path, [.. "P5\n20 10\n255\n"u8, .. pixels]);
-        return path;
-    }
+    private static string SquareImage() => EdgeTests.WriteImage("window.pgm", 20, 10, (5, 3, 15, 7, 200));
 
     [Fact]
     public void LoadingShowsTheImageAndItsEdgesSideBySide()
