@@ -258,7 +258,7 @@ internal partial class Module
     /// All image variants keep their reference-counted buffer at offset 48; releasing it here drops
     /// only this image's share of the memory.
     /// </summary>
-    public unsafe static void FloatImageDestroy(n* image)
+    public unsafe static void FloatImageDestroy(CFloatImage* image)
     {
         Module.ol((CRefCntMem*)((nint)image + 48));
     }
@@ -268,7 +268,7 @@ internal partial class Module
         Module.ol((CRefCntMem*)((nint)image + 48));
     }
 
-    public unsafe static void IntImageDestroy(q* image)
+    public unsafe static void IntImageDestroy(CIntImage* image)
     {
         Module.ol((CRefCntMem*)((nint)image + 48));
     }
@@ -277,33 +277,33 @@ internal partial class Module
     /// Same byte-stride arithmetic as ImagePixelAddress, so the float result is valid only if the
     /// strides are multiples of 4.
     /// </summary>
-    public unsafe static float* FloatPixel(n* image, int x, int y, int band)
+    public unsafe static float* FloatPixel(CFloatImage* image, int x, int y, int band)
     {
         return (float*)(x * *(int*)((nint)image + 36) + y * *(int*)((nint)image + 40) + band * *(int*)((nint)image + 32) + *(int*)((nint)image + 44));
     }
 
-    public unsafe static int* IntPixel(q* image, int x, int y, int band)
+    public unsafe static int* IntPixel(CIntImage* image, int x, int y, int band)
     {
         return (int*)(x * *(int*)((nint)image + 36) + y * *(int*)((nint)image + 40) + band * *(int*)((nint)image + 32) + *(int*)((nint)image + 44));
     }
 
-    public unsafe static byte* BytePixel(ab* image, int x, int y, int band)
+    public unsafe static byte* BytePixel(CByteImage* image, int x, int y, int band)
     {
         return (byte*)(x * *(int*)((nint)image + 36) + y * *(int*)((nint)image + 40) + band * *(int*)((nint)image + 32) + *(int*)((nint)image + 44));
     }
 
-    public unsafe static void ByteImageDestroy(ab* image)
+    public unsafe static void ByteImageDestroy(CByteImage* image)
     {
         Module.ol((CRefCntMem*)((nint)image + 48));
     }
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static byte ot(ab* p0);
+    public unsafe extern static byte ot(CByteImage* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static byte ou(ab* p0);
+    public unsafe extern static byte ou(CByteImage* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]

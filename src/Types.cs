@@ -59,9 +59,9 @@ internal struct CShape
 
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CRefCntMem { }
 [StructLayout(LayoutKind.Sequential, Size = 52)] internal struct CImage { }
-[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct n { }
-[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct q { }
-[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct ab { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct CFloatImage { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct CIntImage { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct CByteImage { }
 
 [StructLayout(LayoutKind.Sequential, Size = 60)] internal struct Fl_Widget { }
 [StructLayout(LayoutKind.Sequential, Size = 60)] internal struct Fl_Group { }

@@ -162,7 +162,7 @@ internal partial class Module
         {
             return;
         }
-        ab edges;
+        CByteImage edges;
         EdgesCompute(&edges, query, *(int*)((nint)document + 8));
         Fl_RGB_Image* result = *(int*)((nint)document + 4) != 0 ? (Fl_RGB_Image*)(*(int*)((nint)document + 4)) : (Fl_RGB_Image*)@new(32u);
         pp(result, BytePixel(&edges, 0, 0, 0), ImageWidth(query), ImageHeight(query), 1, *(int*)((nint)(&edges) + 40));
