@@ -105,14 +105,14 @@ internal partial class Module
     {
     }
 
-    public unsafe static std.b* NothrowCopy(std.b* target, std.b* source)
+    public unsafe static std.nothrow_t* NothrowCopy(std.nothrow_t* target, std.nothrow_t* source)
     {
         return target;
     }
 
     public unsafe static sbyte* LogicErrorWhat(std.logic_error* error)
     {
-        return StringData((std.c*)((nint)error + 12));
+        return StringData((std.basic_string*)((nint)error + 12));
     }
 
     /// <summary>
@@ -183,7 +183,7 @@ internal partial class Module
     /// Writes character 10, a newline, then calls im on the same stream before returning it for
     /// chaining.
     /// </summary>
-    public unsafe static std.i* EndLine(std.i* stream)
+    public unsafe static std.basic_ostream* EndLine(std.basic_ostream* stream)
     {
         il(stream, 10);
         im(stream);
@@ -408,7 +408,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void ph(Fl_Widget* p0);
 
-    public unsafe static std.c* StringCreate(std.c* text, sbyte* chars)
+    public unsafe static std.basic_string* StringCreate(std.basic_string* text, sbyte* chars)
     {
         *(int*)((nint)text + 24) = 15;
         *(int*)((nint)text + 20) = 0;
@@ -418,7 +418,7 @@ internal partial class Module
         return text;
     }
 
-    public unsafe static std.c* StringCreate(std.c* text, std.c* source)
+    public unsafe static std.basic_string* StringCreate(std.basic_string* text, std.basic_string* source)
     {
         *(int*)((nint)text + 24) = 15;
         *(int*)((nint)text + 20) = 0;
@@ -433,7 +433,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static Fl_Shared_Image* pi(sbyte* p0, int p1, int p2);
 
-    public unsafe static void StringTidy(std.c* text)
+    public unsafe static void StringTidy(std.basic_string* text)
     {
         // A capacity of 16 or more means the characters live on the heap at the pointer stored at
         // offset 4; below that they sit inline in the 16-byte buffer at offset 4, so only the heap
@@ -447,7 +447,7 @@ internal partial class Module
         *(sbyte*)((nint)text + 4) = 0;
     }
 
-    public unsafe static uint StringSize(std.c* text)
+    public unsafe static uint StringSize(std.basic_string* text)
     {
         return (uint)(*(int*)((nint)text + 20));
     }
@@ -472,31 +472,31 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void pl(Fl_Shared_Image* p0);
 
-    public unsafe static sbyte* StringData(std.c* text)
+    public unsafe static sbyte* StringData(std.basic_string* text)
     {
         // Same capacity test as StringTidy: capacity 15 means inline storage, so the address of
         // offset 4 itself is the text, while 16 or more means offset 4 holds a pointer.
         return 16u <= (uint)(*(int*)((nint)text + 24)) ? (sbyte*)(*(int*)((nint)text + 4)) : (sbyte*)((nint)text + 4);
     }
 
-    public unsafe static sbyte* StringText(std.c* text)
+    public unsafe static sbyte* StringText(std.basic_string* text)
     {
         return 16u <= (uint)(*(int*)((nint)text + 24)) ? (sbyte*)(*(int*)((nint)text + 4)) : (sbyte*)((nint)text + 4);
     }
 
-    public unsafe static std.c* StringAssign(std.c* text, sbyte* chars)
+    public unsafe static std.basic_string* StringAssign(std.basic_string* text, sbyte* chars)
     {
         uint length = strlen(chars);
         return iy(text, chars, length);
     }
 
-    public unsafe static uint StringMaxSize(std.c* text)
+    public unsafe static uint StringMaxSize(std.basic_string* text)
     {
         return 4294967294u;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public unsafe static bool StringInside(std.c* text, sbyte* chars)
+    public unsafe static bool StringInside(std.basic_string* text, sbyte* chars)
     {
         // True only when chars points inside the current text, from the first character up to but
         // not including position size, which lets an assignment detect that its source overlaps
@@ -509,32 +509,32 @@ internal partial class Module
         return false;
     }
 
-    public unsafe static std.am* StringValueCreate(std.am* value, std.ad* allocator)
+    public unsafe static std._String_val* StringValueCreate(std._String_val* value, std.char_allocator* allocator)
     {
         return value;
     }
 
-    public unsafe static std.ad* CharAllocatorCopy(std.ad* allocator, std.ad* source)
+    public unsafe static std.char_allocator* CharAllocatorCopy(std.char_allocator* allocator, std.char_allocator* source)
     {
         return allocator;
     }
 
-    public unsafe static std.ad* CharAllocatorCreate(std.ad* allocator)
+    public unsafe static std.char_allocator* CharAllocatorCreate(std.char_allocator* allocator)
     {
         return allocator;
     }
 
-    public unsafe static void CharDeallocate(std.ad* allocator, sbyte* chars, uint count)
+    public unsafe static void CharDeallocate(std.char_allocator* allocator, sbyte* chars, uint count)
     {
         delete((void*)chars);
     }
 
-    public unsafe static sbyte* CharAllocate(std.ad* allocator, uint count)
+    public unsafe static sbyte* CharAllocate(std.char_allocator* allocator, uint count)
     {
         return (sbyte*)@new(count);
     }
 
-    public unsafe static uint CharAllocatorMaxSize(std.ad* allocator)
+    public unsafe static uint CharAllocatorMaxSize(std.char_allocator* allocator)
     {
         return uint.MaxValue;
     }
@@ -543,7 +543,7 @@ internal partial class Module
     /// A zero state changes nothing; otherwise the new bits are added to the current ones, and the
     /// bad bit 4 is forced on when the stream has no buffer at offset 40.
     /// </summary>
-    public unsafe static void IosSetState(std.ah* stream, int state, [MarshalAs(UnmanagedType.U1)] bool reraise)
+    public unsafe static void IosSetState(std.basic_ios* stream, int state, [MarshalAs(UnmanagedType.U1)] bool reraise)
     {
         if (state != 0)
         {
@@ -552,52 +552,52 @@ internal partial class Module
         }
     }
 
-    public unsafe static void IosClearState(std.ah* stream, int state, [MarshalAs(UnmanagedType.U1)] bool reraise)
+    public unsafe static void IosClearState(std.basic_ios* stream, int state, [MarshalAs(UnmanagedType.U1)] bool reraise)
     {
         // Replaces the state instead of combining, still forcing bit 4 when there is no buffer.
         om((std.ios_base*)stream, *(int*)((nint)stream + 40) == 0 ? state | 4 : state, reraise);
     }
 
-    public unsafe static std.ai* IosBuffer(std.ah* stream)
+    public unsafe static std.basic_streambuf* IosBuffer(std.basic_ios* stream)
     {
-        return (std.ai*)(*(int*)((nint)stream + 40));
+        return (std.basic_streambuf*)(*(int*)((nint)stream + 40));
     }
 
-    public unsafe static std.i* IosTie(std.ah* stream)
+    public unsafe static std.basic_ostream* IosTie(std.basic_ios* stream)
     {
-        return (std.i*)(*(int*)((nint)stream + 44));
+        return (std.basic_ostream*)(*(int*)((nint)stream + 44));
     }
 
-    public unsafe static sbyte IosFill(std.ah* stream)
+    public unsafe static sbyte IosFill(std.basic_ios* stream)
     {
         return *(sbyte*)((nint)stream + 48);
     }
 
-    public unsafe static void StreamBufferLock(std.ai* buffer)
+    public unsafe static void StreamBufferLock(std.basic_streambuf* buffer)
     {
         oo((std._Mutex*)((nint)buffer + 4));
     }
 
-    public unsafe static void StreamBufferUnlock(std.ai* buffer)
+    public unsafe static void StreamBufferUnlock(std.basic_streambuf* buffer)
     {
         op((std._Mutex*)((nint)buffer + 4));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public unsafe static bool SentryOk(std.i.sentry* sentry)
+    public unsafe static bool SentryOk(std.basic_ostream.sentry* sentry)
     {
         return *(byte*)((nint)sentry + 4) != 0;
     }
 
-    public unsafe static std.u.iterator* SetEnd(std.u* set, std.u.iterator* iterator)
+    public unsafe static std.set.iterator* SetEnd(std.set* set, std.set.iterator* iterator)
     {
         *(int*)iterator = *(int*)((nint)set + 4);
         return iterator;
     }
 
-    public unsafe static std.u.iterator* SetFind(std.u* set, std.u.iterator* iterator, int* key)
+    public unsafe static std.set.iterator* SetFind(std.set* set, std.set.iterator* iterator, int* key)
     {
-        *(std.al._Node**)iterator = ku(set, key);
+        *(std._Tree_nod._Node**)iterator = ku(set, key);
         return iterator;
     }
 
@@ -606,129 +606,129 @@ internal partial class Module
     /// left, so recursion depth follows right links only; the walk stops at a node whose nil flag
     /// at offset 17 is set.
     /// </summary>
-    public unsafe static void SetErase(std.u* set, std.al._Node* root)
+    public unsafe static void SetErase(std.set* set, std._Tree_nod._Node* root)
     {
-        std.al._Node* node = root;
+        std._Tree_nod._Node* node = root;
         // Offset 17 is the nil flag that NodeCreate clears, so the shared sentinel head is never
         // deleted here.
         while (*(sbyte*)((nint)node + 17) == 0)
         {
-            SetErase(set, (std.al._Node*)(*(int*)((nint)node + 8)));
-            node = (std.al._Node*)(*(int*)node);
+            SetErase(set, (std._Tree_nod._Node*)(*(int*)((nint)node + 8)));
+            node = (std._Tree_nod._Node*)(*(int*)node);
             delete((void*)root);
             root = node;
         }
     }
 
-    public unsafe static std.al._Node** SetLeftmost(std.u* set)
+    public unsafe static std._Tree_nod._Node** SetLeftmost(std.set* set)
     {
-        return (std.al._Node**)(*(int*)((nint)set + 4));
+        return (std._Tree_nod._Node**)(*(int*)((nint)set + 4));
     }
 
-    public unsafe static std.al._Node** SetRightmost(std.u* set)
+    public unsafe static std._Tree_nod._Node** SetRightmost(std.set* set)
     {
-        return (std.al._Node**)(*(int*)((nint)set + 4) + 8);
+        return (std._Tree_nod._Node**)(*(int*)((nint)set + 4) + 8);
     }
 
-    public unsafe static std.al._Node** SetRoot(std.u* set)
+    public unsafe static std._Tree_nod._Node** SetRoot(std.set* set)
     {
-        return (std.al._Node**)(*(int*)((nint)set + 4) + 4);
+        return (std._Tree_nod._Node**)(*(int*)((nint)set + 4) + 4);
     }
 
-    public unsafe static std.al._Node** SetRootConst(std.u* set)
+    public unsafe static std._Tree_nod._Node** SetRootConst(std.set* set)
     {
-        return (std.al._Node**)(*(int*)((nint)set + 4) + 4);
+        return (std._Tree_nod._Node**)(*(int*)((nint)set + 4) + 4);
     }
 
-    public unsafe static uint SetMaxSize(std.u* set)
+    public unsafe static uint SetMaxSize(std.set* set)
     {
         return 1073741823u;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public unsafe static bool IteratorEquals(std.u.const_iterator* left, std.u.const_iterator* right)
+    public unsafe static bool IteratorEquals(std.set.const_iterator* left, std.set.const_iterator* right)
     {
         return *(int*)left == *(int*)right;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public unsafe static bool IteratorNotEquals(std.u.const_iterator* left, std.u.const_iterator* right)
+    public unsafe static bool IteratorNotEquals(std.set.const_iterator* left, std.set.const_iterator* right)
     {
         return *(int*)left != *(int*)right;
     }
 
-    public unsafe static std.u.iterator* IteratorCreate(std.u.iterator* iterator, std.al._Node* node)
+    public unsafe static std.set.iterator* IteratorCreate(std.set.iterator* iterator, std._Tree_nod._Node* node)
     {
         *(int*)iterator = (int)node;
         return iterator;
     }
 
-    public unsafe static std.u.iterator* IteratorIncrement(std.u.iterator* iterator)
+    public unsafe static std.set.iterator* IteratorIncrement(std.set.iterator* iterator)
     {
-        lo((std.u.const_iterator*)iterator);
+        lo((std.set.const_iterator*)iterator);
         return iterator;
     }
 
-    public unsafe static std.u.iterator* IteratorDecrement(std.u.iterator* iterator)
+    public unsafe static std.set.iterator* IteratorDecrement(std.set.iterator* iterator)
     {
-        ly((std.u.const_iterator*)iterator);
+        ly((std.set.const_iterator*)iterator);
         return iterator;
     }
 
-    public unsafe static std.al._Node* IteratorNode(std.u.const_iterator* iterator)
+    public unsafe static std._Tree_nod._Node* IteratorNode(std.set.const_iterator* iterator)
     {
-        return (std.al._Node*)(*(int*)iterator);
+        return (std._Tree_nod._Node*)(*(int*)iterator);
     }
 
-    public unsafe static std.u.const_iterator* ConstIteratorCreate(std.u.const_iterator* iterator, std.al._Node* node)
+    public unsafe static std.set.const_iterator* ConstIteratorCreate(std.set.const_iterator* iterator, std._Tree_nod._Node* node)
     {
         *(int*)iterator = (int)node;
         return iterator;
     }
 
-    public unsafe static std.u.const_iterator* ConstIteratorIncrement(std.u.const_iterator* iterator)
+    public unsafe static std.set.const_iterator* ConstIteratorIncrement(std.set.const_iterator* iterator)
     {
         lo(iterator);
         return iterator;
     }
 
-    public unsafe static std.u.const_iterator* ConstIteratorDecrement(std.u.const_iterator* iterator)
+    public unsafe static std.set.const_iterator* ConstIteratorDecrement(std.set.const_iterator* iterator)
     {
         ly(iterator);
         return iterator;
     }
 
-    public unsafe static sbyte* NodeIsNil(std.al._Node* node)
+    public unsafe static sbyte* NodeIsNil(std._Tree_nod._Node* node)
     {
         return (sbyte*)((nint)node + 17);
     }
 
-    public unsafe static int* NodeValue(std.al._Node* node)
+    public unsafe static int* NodeValue(std._Tree_nod._Node* node)
     {
         return (int*)((nint)node + 12);
     }
 
-    public unsafe static std.al._Node** NodeLeft(std.al._Node* node)
+    public unsafe static std._Tree_nod._Node** NodeLeft(std._Tree_nod._Node* node)
     {
-        return (std.al._Node**)node;
+        return (std._Tree_nod._Node**)node;
     }
 
-    public unsafe static std.al._Node** NodeRight(std.al._Node* node)
+    public unsafe static std._Tree_nod._Node** NodeRight(std._Tree_nod._Node* node)
     {
-        return (std.al._Node**)((nint)node + 8);
+        return (std._Tree_nod._Node**)((nint)node + 8);
     }
 
-    public unsafe static sbyte* NodeColor(std.al._Node* node)
+    public unsafe static sbyte* NodeColor(std._Tree_nod._Node* node)
     {
         return (sbyte*)((nint)node + 16);
     }
 
-    public unsafe static std.al._Node** NodeParent(std.al._Node* node)
+    public unsafe static std._Tree_nod._Node** NodeParent(std._Tree_nod._Node* node)
     {
-        return (std.al._Node**)((nint)node + 4);
+        return (std._Tree_nod._Node**)((nint)node + 4);
     }
 
-    public unsafe static int* NodeKey(std.al._Node* node)
+    public unsafe static int* NodeKey(std._Tree_nod._Node* node)
     {
         return (int*)((nint)node + 12);
     }
@@ -737,7 +737,7 @@ internal partial class Module
     /// Node layout is left 0, parent 4, right 8, value 12, color 16, nil flag 17, padded to 20
     /// bytes, the size NodeAllocate multiplies by.
     /// </summary>
-    public unsafe static std.al._Node* NodeCreate(std.al._Node* node, std.al._Node* left, std.al._Node* parent, std.al._Node* right, int* value, sbyte color)
+    public unsafe static std._Tree_nod._Node* NodeCreate(std._Tree_nod._Node* node, std._Tree_nod._Node* left, std._Tree_nod._Node* parent, std._Tree_nod._Node* right, int* value, sbyte color)
     {
         *(int*)node = (int)left;
         *(int*)((nint)node + 4) = (int)parent;
@@ -754,56 +754,56 @@ internal partial class Module
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public unsafe static bool IntLess(std.ak* comparer, int* left, int* right)
+    public unsafe static bool IntLess(std.less* comparer, int* left, int* right)
     {
         return *left < *right;
     }
 
-    public unsafe static std.aj* NodeAllocatorCreate(std.aj* allocator)
+    public unsafe static std.int_allocator* NodeAllocatorCreate(std.int_allocator* allocator)
     {
         return allocator;
     }
 
-    public unsafe static std.aj* NodeAllocatorCreate(std.aj* allocator, std.aj* source)
+    public unsafe static std.int_allocator* NodeAllocatorCreate(std.int_allocator* allocator, std.int_allocator* source)
     {
         return allocator;
     }
 
-    public unsafe static uint NodeAllocatorMaxSize(std.aj* allocator)
+    public unsafe static uint NodeAllocatorMaxSize(std.int_allocator* allocator)
     {
         return 1073741823u;
     }
 
-    public unsafe static std.ao* TreeValueCreate(std.ao* tree, std.ak* comparer, std.aj* allocator)
+    public unsafe static std._Tree_val* TreeValueCreate(std._Tree_val* tree, std.less* comparer, std.int_allocator* allocator)
     {
         return tree;
     }
 
-    public unsafe static std.at* TreePointerCreate(std.at* tree, std.ak* comparer, std.aj* allocator)
+    public unsafe static std._Tree_ptr* TreePointerCreate(std._Tree_ptr* tree, std.less* comparer, std.int_allocator* allocator)
     {
         return tree;
     }
 
-    public unsafe static std.al* TreeNodeBaseCreate(std.al* tree, std.ak* comparer, std.aj* allocator)
+    public unsafe static std._Tree_nod* TreeNodeBaseCreate(std._Tree_nod* tree, std.less* comparer, std.int_allocator* allocator)
     {
         return tree;
     }
 
-    public unsafe static std.au* TraitsCreate(std.au* traits, std.ak comparer)
+    public unsafe static std._Tset_traits* TraitsCreate(std._Tset_traits* traits, std.less comparer)
     {
         return traits;
     }
 
-    public unsafe static void NodeDeallocate(std.ap* allocator, std.al._Node* node, uint count)
+    public unsafe static void NodeDeallocate(std.node_allocator* allocator, std._Tree_nod._Node* node, uint count)
     {
         delete((void*)node);
     }
 
-    public unsafe static void NodeDestroy(std.ap* allocator, std.al._Node* node)
+    public unsafe static void NodeDestroy(std.node_allocator* allocator, std._Tree_nod._Node* node)
     {
     }
 
-    public unsafe static void NodePointerDestroy(std.aq* allocator, std.al._Node** link)
+    public unsafe static void NodePointerDestroy(std.node_pointer_allocator* allocator, std._Tree_nod._Node** link)
     {
     }
 
@@ -811,12 +811,12 @@ internal partial class Module
     /// count*20 can wrap for counts above about 214 million; NodeAllocatorMaxSize caps the valid
     /// range at 1073741823.
     /// </summary>
-    public unsafe static std.al._Node* NodeAllocate(std.ap* allocator, uint count)
+    public unsafe static std._Tree_nod._Node* NodeAllocate(std.node_allocator* allocator, uint count)
     {
-        return (std.al._Node*)@new(count * 20u);
+        return (std._Tree_nod._Node*)@new(count * 20u);
     }
 
-    public unsafe static void NodePointerConstruct(std.aq* allocator, std.al._Node** link, std.al._Node** value)
+    public unsafe static void NodePointerConstruct(std.node_pointer_allocator* allocator, std._Tree_nod._Node** link, std._Tree_nod._Node** value)
     {
         if (link != null)
         {
@@ -824,11 +824,11 @@ internal partial class Module
         }
     }
 
-    public unsafe static void DestroyNodeAt(std.al._Node* node)
+    public unsafe static void DestroyNodeAt(std._Tree_nod._Node* node)
     {
     }
 
-    public unsafe static void DestroyNodeLinkAt(std.al._Node** link)
+    public unsafe static void DestroyNodeLinkAt(std._Tree_nod._Node** link)
     {
     }
 
@@ -839,14 +839,14 @@ internal partial class Module
         *right = saved;
     }
 
-    public unsafe static std.aq* NodePointerAllocatorCreate(std.aq* allocator, std.aj* source)
+    public unsafe static std.node_pointer_allocator* NodePointerAllocatorCreate(std.node_pointer_allocator* allocator, std.int_allocator* source)
     {
         return allocator;
     }
 
-    public unsafe static std.al._Node* AllocateNodes(uint count, std.al._Node* hint)
+    public unsafe static std._Tree_nod._Node* AllocateNodes(uint count, std._Tree_nod._Node* hint)
     {
-        return (std.al._Node*)@new(count * 20u);
+        return (std._Tree_nod._Node*)@new(count * 20u);
     }
 
     public unsafe static sbyte* AllocateChars(uint count, sbyte* hint)
@@ -854,12 +854,12 @@ internal partial class Module
         return (sbyte*)@new(count);
     }
 
-    public unsafe static std.ap* NodeAllocatorRebind(std.ap* allocator, std.aj* source)
+    public unsafe static std.node_allocator* NodeAllocatorRebind(std.node_allocator* allocator, std.int_allocator* source)
     {
         return allocator;
     }
 
-    public unsafe static void ConstructNodeLink(std.al._Node** link, std.al._Node** value)
+    public unsafe static void ConstructNodeLink(std._Tree_nod._Node** link, std._Tree_nod._Node** value)
     {
         if (link != null)
         {
@@ -1070,31 +1070,31 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std.c* iy(std.c* p0, sbyte* p1, uint p2);
+    public unsafe extern static std.basic_string* iy(std.basic_string* p0, sbyte* p1, uint p2);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std.c* iy(std.c* p0, std.c* p1, uint p2, uint p3);
+    public unsafe extern static std.basic_string* iy(std.basic_string* p0, std.basic_string* p1, uint p2, uint p3);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std.al._Node* ku(std.u* p0, int* p1);
+    public unsafe extern static std._Tree_nod._Node* ku(std.set* p0, int* p1);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void lo(std.u.const_iterator* p0);
+    public unsafe extern static void lo(std.set.const_iterator* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void ly(std.u.const_iterator* p0);
+    public unsafe extern static void ly(std.set.const_iterator* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void il(std.i* p0, sbyte p1);
+    public unsafe extern static void il(std.basic_ostream* p0, sbyte p1);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void im(std.i* p0);
+    public unsafe extern static void im(std.basic_ostream* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]

@@ -5,35 +5,35 @@ using System.Runtime.InteropServices;
 
 namespace std
 {
-    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct b { }
-    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct c { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct nothrow_t { }
+    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct basic_string { }
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct i
+    internal struct basic_ostream
     {
         [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct sentry { }
     }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct u
+    internal struct set
     {
         [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct iterator { }
         [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct const_iterator { }
     }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct al
+    internal struct _Tree_nod
     {
         [StructLayout(LayoutKind.Sequential, Size = 20)] internal struct _Node { }
     }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ad { }
-    [StructLayout(LayoutKind.Sequential, Size = 52)] internal struct ah { }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct ai { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct aj { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ak { }
-    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct am { }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct ao { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ap { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct aq { }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct at { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct au { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct char_allocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 52)] internal struct basic_ios { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct basic_streambuf { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct int_allocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct less { }
+    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct _String_val { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct _Tree_val { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct node_allocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct node_pointer_allocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct _Tree_ptr { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct _Tset_traits { }
     [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct ios_base { }
     [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct locale { }
     [StructLayout(LayoutKind.Sequential, Size = 40)] internal struct logic_error { }
