@@ -216,7 +216,7 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void ol(CRefCntMem* p0);
+    public unsafe extern static void RefCntMemRelease(CRefCntMem* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -236,11 +236,11 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static CImage* oq(CImage* p0, CShape p1, type_info* p2, int p3);
+    public unsafe extern static CImage* ImageCreate(CImage* p0, CShape p1, type_info* p2, int p3);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void os(CImage* p0, CShape p1, type_info* p2, int p3, bool p4);
+    public unsafe extern static void ImageReallocate(CImage* p0, CShape p1, type_info* p2, int p3, bool p4);
 
     public unsafe static void* ImagePixelAddress(CImage* image, int x, int y, int band)
     {
@@ -260,17 +260,17 @@ internal partial class Module
     /// </summary>
     public unsafe static void FloatImageDestroy(CFloatImage* image)
     {
-        Module.ol((CRefCntMem*)((nint)image + 48));
+        Module.RefCntMemRelease((CRefCntMem*)((nint)image + 48));
     }
 
     public unsafe static void ImageDestroy(CImage* image)
     {
-        Module.ol((CRefCntMem*)((nint)image + 48));
+        Module.RefCntMemRelease((CRefCntMem*)((nint)image + 48));
     }
 
     public unsafe static void IntImageDestroy(CIntImage* image)
     {
-        Module.ol((CRefCntMem*)((nint)image + 48));
+        Module.RefCntMemRelease((CRefCntMem*)((nint)image + 48));
     }
 
     /// <summary>
@@ -294,16 +294,16 @@ internal partial class Module
 
     public unsafe static void ByteImageDestroy(CByteImage* image)
     {
-        Module.ol((CRefCntMem*)((nint)image + 48));
+        Module.RefCntMemRelease((CRefCntMem*)((nint)image + 48));
     }
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static byte ot(CByteImage* p0);
+    public unsafe extern static byte ByteImageMinimum(CByteImage* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static byte ou(CByteImage* p0);
+    public unsafe extern static byte ByteImageMaximum(CByteImage* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]

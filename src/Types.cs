@@ -49,8 +49,8 @@ namespace std
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct type_info { }
 
 /// <summary>
-/// Width, height and bands. Passed by value to oq, so it has real fields: a struct with none is
-/// not passed in registers the way the native side expects.
+/// Width, height and bands. Passed by value to ImageCreate, so it has real fields: a struct with
+/// none is not passed in registers the way the native side expects.
 /// </summary>
 internal struct CShape
 {

@@ -1,7 +1,8 @@
-/* Stand-in for the image library's CImage members that the jobs call: the constructor (oq), the
-   release of the shared pixel memory (ol) and the byte type's MinVal/MaxVal (ot/ou). Layout, in
-   bytes: 4 width, 8 height, 12 bands, 16 type_info*, 32 band size, 36 pixel stride, 40 row stride,
-   44 first pixel, 48 the pixel block, whose first int is its reference count. */
+/* Stand-in for the image library's CImage members that the jobs call: the constructor
+   (ImageCreate), the release of the shared pixel memory (RefCntMemRelease) and the byte type's
+   MinVal/MaxVal (ByteImageMinimum/ByteImageMaximum). Layout, in bytes: 4 width, 8 height,
+   12 bands, 16 type_info*, 32 band size, 36 pixel stride, 40 row stride, 44 first pixel, 48 the
+   pixel block, whose first int is its reference count. */
 #include <stdint.h>
 
 void *new(unsigned int size);
@@ -12,7 +13,7 @@ typedef struct { int width, height, bands; } CShape;
 #define FIELD(image, offset) (*(int32_t *)((char *)(image) + (offset)))
 #define PIXELS_OFFSET 16 /* keeps the pixels 16-byte aligned after the count */
 
-void *oq(void *image, CShape shape, void *typeInfo, int bandSize)
+void *ImageCreate(void *image, CShape shape, void *typeInfo, int bandSize)
 {
     unsigned int rowStride = (unsigned int)(shape.width * shape.bands * bandSize);
     char *block = new(PIXELS_OFFSET + rowStride * (unsigned int)shape.height);
@@ -32,7 +33,7 @@ void *oq(void *image, CShape shape, void *typeInfo, int bandSize)
 }
 
 /* Drops this image's reference; the last one frees the pixels. */
-void ol(int32_t *memory)
+void RefCntMemRelease(int32_t *memory)
 {
     int32_t *block = (int32_t *)(intptr_t)*memory;
     if (block && --*block == 0)
@@ -40,5 +41,5 @@ void ol(int32_t *memory)
     *memory = 0;
 }
 
-unsigned char ot(void *image) { return 0; }
-unsigned char ou(void *image) { return 255; }
+unsigned char ByteImageMinimum(void *image) { return 0; }
+unsigned char ByteImageMaximum(void *image) { return 255; }
