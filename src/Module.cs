@@ -390,23 +390,23 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void pd(Fl_Widget* p0);
+    public unsafe extern static void WidgetRedraw(Fl_Widget* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static Fl_Window* pe(Fl_Window* p0, int p1, int p2, int p3, int p4, sbyte* p5);
+    public unsafe extern static Fl_Window* WindowCreate(Fl_Window* p0, int p1, int p2, int p3, int p4, sbyte* p5);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void pf(Fl_Double_Window* p0);
+    public unsafe extern static void DoubleWindowDestroy(Fl_Double_Window* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void pg(Fl_Group* p0);
+    public unsafe extern static void GroupEnd(Fl_Group* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void ph(Fl_Widget* p0);
+    public unsafe extern static void WidgetShow(Fl_Widget* p0);
 
     public unsafe static std.basic_string* StringCreate(std.basic_string* text, sbyte* chars)
     {
@@ -431,7 +431,7 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static Fl_Shared_Image* pi(sbyte* p0, int p1, int p2);
+    public unsafe extern static Fl_Shared_Image* SharedImageGet(sbyte* p0, int p1, int p2);
 
     public unsafe static void StringTidy(std.basic_string* text)
     {
@@ -458,11 +458,11 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public extern static int pj();
+    public extern static int FlRun();
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public extern static int pk(int p0);
+    public extern static int FlVisual(int p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -470,7 +470,7 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void pl(Fl_Shared_Image* p0);
+    public unsafe extern static void SharedImageRelease(Fl_Shared_Image* p0);
 
     public unsafe static sbyte* StringData(std.basic_string* text)
     {
@@ -874,12 +874,12 @@ internal partial class Module
 
     public unsafe static void ImageViewDestroy(ImageView* view)
     {
-        pf((Fl_Double_Window*)view);
+        DoubleWindowDestroy((Fl_Double_Window*)view);
     }
 
     public unsafe static void ImageViewShow(ImageView* view)
     {
-        ph((Fl_Widget*)view);
+        WidgetShow((Fl_Widget*)view);
     }
 
     public unsafe static void ImageViewSetImage(ImageView* view, Fl_Image* image)
@@ -929,7 +929,7 @@ internal partial class Module
             // construction did not complete.
             try
             {
-                createdUI = uiMemory != null ? nu(uiMemory) : null;
+                createdUI = uiMemory != null ? UICreate(uiMemory) : null;
                 uiConstructed = true;
             }
             finally
@@ -945,10 +945,10 @@ internal partial class Module
             // set; the document's UI slot stays zero until this pair of calls runs.
             UISetDocument(createdUI, doc);
             DocSetUI(doc, ui);
-            pk(3);
+            FlVisual(3);
             UIShow(ui);
-            // The return value of pj becomes the process exit code for the windowed path.
-            return pj();
+            // The return value of FlRun becomes the process exit code for the windowed path.
+            return FlRun();
         }
     }
 
@@ -1012,7 +1012,7 @@ internal partial class Module
 
     public unsafe static void MenuBarDestroy(Fl_Menu_Bar* menuBar)
     {
-        po((Fl_Menu_*)menuBar);
+        MenuDestroy((Fl_Menu_*)menuBar);
     }
 
     /// <summary>
@@ -1020,9 +1020,9 @@ internal partial class Module
     /// </summary>
     public unsafe static void UIShow(PROJECT1UI* ui)
     {
-        ph((Fl_Widget*)(*(int*)((nint)ui + 4)));
-        ph((Fl_Widget*)(*(int*)((nint)ui + 12)));
-        ph((Fl_Widget*)(*(int*)((nint)ui + 16)));
+        WidgetShow((Fl_Widget*)(*(int*)((nint)ui + 4)));
+        WidgetShow((Fl_Widget*)(*(int*)((nint)ui + 12)));
+        WidgetShow((Fl_Widget*)(*(int*)((nint)ui + 16)));
     }
 
     public unsafe static void UISetDocument(PROJECT1UI* ui, PROJECT1Doc* document)
@@ -1046,15 +1046,15 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static Fl_Menu_* pm(Fl_Menu_* p0, int p1, int p2, int p3, int p4, sbyte* p5);
+    public unsafe extern static Fl_Menu_* MenuBarCreate(Fl_Menu_* p0, int p1, int p2, int p3, int p4, sbyte* p5);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void pn(Fl_Menu_* p0, Fl_Menu_Item* p1);
+    public unsafe extern static void MenuSetItems(Fl_Menu_* p0, Fl_Menu_Item* p1);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static Fl_Window* pe(Fl_Window* p0, int p1, int p2, sbyte* p3);
+    public unsafe extern static Fl_Window* WindowCreate(Fl_Window* p0, int p1, int p2, sbyte* p3);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -1062,7 +1062,7 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void po(Fl_Menu_* p0);
+    public unsafe extern static void MenuDestroy(Fl_Menu_* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -1102,11 +1102,11 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static Fl_RGB_Image* pp(Fl_RGB_Image* p0, byte* p1, int p2, int p3, int p4, int p5);
+    public unsafe extern static Fl_RGB_Image* RGBImageCreate(Fl_RGB_Image* p0, byte* p1, int p2, int p3, int p4, int p5);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void pq(Fl_Image* p0, int p1, int p2);
+    public unsafe extern static void ImageDraw(Fl_Image* p0, int p1, int p2);
 
     public unsafe static PROJECT1Doc* doc;
 

@@ -7,16 +7,16 @@ internal partial class Module
     /// The UI's constructor: the main window (its user data is the UI, which the callbacks find
     /// through the menu bar's parent), the menu bar, and the query and result views side by side.
     /// </summary>
-    public unsafe static PROJECT1UI* nu(PROJECT1UI* ui)
+    public unsafe static PROJECT1UI* UICreate(PROJECT1UI* ui)
     {
         Fl_Window* window;
         fixed (byte* title = "Edge Detection\0"u8)
         {
-            window = pe((Fl_Window*)@new(132u), 100, 100, 815, 435, (sbyte*)title);
+            window = WindowCreate((Fl_Window*)@new(132u), 100, 100, 815, 435, (sbyte*)title);
         }
         *(int*)((nint)ui + 4) = (int)window;
         WidgetUserData((Fl_Widget*)window, ui);
-        Fl_Menu_* menuBar = pm((Fl_Menu_*)@new(60u), 0, 0, 815, 25, null);
+        Fl_Menu_* menuBar = MenuBarCreate((Fl_Menu_*)@new(60u), 0, 0, 815, 25, null);
         *(int*)((nint)ui + 8) = (int)menuBar;
 
         Fl_Menu_Item* items = (Fl_Menu_Item*)@new(11u * 28u);
@@ -29,11 +29,11 @@ internal partial class Module
         MenuItemSet(items, 7, "3 Thin", (delegate* unmanaged[Cdecl]<Fl_Widget*, void*, void>)&StepChosen, 3, 8);
         MenuItemSet(items, 8, "4 Edges", (delegate* unmanaged[Cdecl]<Fl_Widget*, void*, void>)&StepChosen, 4, 8 | 4);
         // Items 3, 9 and 10 stay zero: the ends of File, of Step and of the menu.
-        pn(menuBar, items);
+        MenuSetItems(menuBar, items);
 
         *(int*)((nint)ui + 12) = (int)ImageViewCreate((ImageView*)@new(136u), 5, 30, 400, 400);
         *(int*)((nint)ui + 16) = (int)ImageViewCreate((ImageView*)@new(136u), 410, 30, 400, 400);
-        pg((Fl_Group*)window);
+        GroupEnd((Fl_Group*)window);
         return ui;
     }
 
@@ -81,11 +81,11 @@ internal partial class Module
     /// </summary>
     public unsafe static ImageView* ImageViewCreate(ImageView* view, int x, int y, int w, int h)
     {
-        pe((Fl_Window*)view, x, y, w, h, null);
+        WindowCreate((Fl_Window*)view, x, y, w, h, null);
         WidgetSetType((Fl_Widget*)view, 0xF1);
         ImageViewSetImage(view, null);
         *(int*)view = (int)NativeEntry((delegate* unmanaged[Cdecl]<ImageView*, void>)&ImageViewDraw);
-        pg((Fl_Group*)view);
+        GroupEnd((Fl_Group*)view);
         return view;
     }
 
@@ -96,7 +96,7 @@ internal partial class Module
         // A window draws in its own coordinates, so the image starts at its corner.
         if (image != null)
         {
-            pq(image, 0, 0);
+            ImageDraw(image, 0, 0);
         }
     }
 
@@ -138,14 +138,14 @@ internal partial class Module
     /// </summary>
     public unsafe static void DocLoadImage(PROJECT1Doc* document, sbyte* name)
     {
-        Fl_Shared_Image* image = pi(name, 0, 0);
+        Fl_Shared_Image* image = SharedImageGet(name, 0, 0);
         if (image == null)
         {
             return;
         }
         if (*(int*)document != 0)
         {
-            pl((Fl_Shared_Image*)(*(int*)document));
+            SharedImageRelease((Fl_Shared_Image*)(*(int*)document));
         }
         *(int*)document = (int)image;
         DocRecompute(document);
@@ -165,7 +165,7 @@ internal partial class Module
         CByteImage edges;
         EdgesCompute(&edges, query, *(int*)((nint)document + 8));
         Fl_RGB_Image* result = *(int*)((nint)document + 4) != 0 ? (Fl_RGB_Image*)(*(int*)((nint)document + 4)) : (Fl_RGB_Image*)@new(32u);
-        pp(result, BytePixel(&edges, 0, 0, 0), ImageWidth(query), ImageHeight(query), 1, *(int*)((nint)(&edges) + 40));
+        RGBImageCreate(result, BytePixel(&edges, 0, 0, 0), ImageWidth(query), ImageHeight(query), 1, *(int*)((nint)(&edges) + 40));
         ByteImageDestroy(&edges);
         *(int*)((nint)document + 4) = (int)result;
 
@@ -173,8 +173,8 @@ internal partial class Module
         if (owner != null)
         {
             UISetImages(owner, query, (Fl_Image*)result);
-            pd((Fl_Widget*)(*(int*)((nint)owner + 12)));
-            pd((Fl_Widget*)(*(int*)((nint)owner + 16)));
+            WidgetRedraw((Fl_Widget*)(*(int*)((nint)owner + 12)));
+            WidgetRedraw((Fl_Widget*)(*(int*)((nint)owner + 16)));
         }
     }
 }

@@ -95,13 +95,13 @@ char *file_chooser(const char *message, const char *pattern, const char *name, i
     return fl_file_chooser(message, pattern, name, relative);
 }
 
-void *pe(void *block, int x, int y, int w, int h, const char *label)
+void *WindowCreate(void *block, int x, int y, int w, int h, const char *label)
 {
     backBlock(block, new BlockWindow(block, x, y, w, h, label));
     return block;
 }
 
-void *pm(void *block, int x, int y, int w, int h, const char *label)
+void *MenuBarCreate(void *block, int x, int y, int w, int h, const char *label)
 {
     Fl_Menu_Bar *menu = new Fl_Menu_Bar(x, y, w, h);
     menu->copy_label(label);
@@ -109,7 +109,7 @@ void *pm(void *block, int x, int y, int w, int h, const char *label)
     return block;
 }
 
-void pn(void *block, char *items)
+void MenuSetItems(void *block, char *items)
 {
     int count = 0;
     for (int depth = 0;; count++) {
@@ -135,14 +135,14 @@ void pn(void *block, char *items)
     ((Fl_Menu_ *)widgetOfBlock[block])->menu(menu);
 }
 
-void pg(void *block)
+void GroupEnd(void *block)
 {
     Fl_Widget *group = widgetOfBlock[block];
     ((Fl_Group *)group)->end();
     mirrorWidget(block, group);
 }
 
-void ph(void *block)
+void WidgetShow(void *block)
 {
     Fl_Widget *widget = widgetOfBlock[block];
     widget->type(FIELD8(block, 56));
@@ -150,13 +150,13 @@ void ph(void *block)
     widget->show();
 }
 
-void pd(void *block) { widgetOfBlock[block]->redraw(); }
+void WidgetRedraw(void *block) { widgetOfBlock[block]->redraw(); }
 
-int pj() { return Fl::run(); }
+int FlRun() { return Fl::run(); }
 
-int pk(int mode) { return Fl::visual(mode); }
+int FlVisual(int mode) { return Fl::visual(mode); }
 
-void *pi(const char *name, int w, int h)
+void *SharedImageGet(const char *name, int w, int h)
 {
     Fl_Shared_Image *image = Fl_Shared_Image::get(name, w, h);
     if (!image)
@@ -172,7 +172,7 @@ void *pi(const char *name, int w, int h)
     return block;
 }
 
-void pl(void *block)
+void SharedImageRelease(void *block)
 {
     ((Fl_Shared_Image *)imageOfBlock[block])->release();
     imageOfBlock.erase(block);
@@ -183,7 +183,7 @@ void pl(void *block)
 
 // Fl_RGB_Image(bits, w, h, d, ld) over a copy of the bits, so the image owns them. A block that
 // already backs an image is given the new one in its place.
-void *pp(void *block, const unsigned char *bits, int w, int h, int d, int ld)
+void *RGBImageCreate(void *block, const unsigned char *bits, int w, int h, int d, int ld)
 {
     delete imageOfBlock[block];
     int lineSize = ld ? ld : w * d;
@@ -197,5 +197,5 @@ void *pp(void *block, const unsigned char *bits, int w, int h, int d, int ld)
     return block;
 }
 
-void pq(void *block, int x, int y) { imageOfBlock[block]->draw(x, y); }
+void ImageDraw(void *block, int x, int y) { imageOfBlock[block]->draw(x, y); }
 }

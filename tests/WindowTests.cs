@@ -8,7 +8,7 @@ public unsafe class WindowTests
     {
         Module.fl_register_images();
         PROJECT1Doc* document = Module.DocCreate((PROJECT1Doc*)Module.@new(16u));
-        PROJECT1UI* ui = Module.nu((PROJECT1UI*)Module.@new(20u));
+        PROJECT1UI* ui = Module.UICreate((PROJECT1UI*)Module.@new(20u));
         Module.UISetDocument(ui, document);
         Module.DocSetUI(document, ui);
         return ui;
