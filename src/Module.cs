@@ -133,14 +133,14 @@ internal partial class Module
     }
 
     /// <summary>
-    /// The shared implementation is copied by pointer and hq is called on it, presumably adding a
-    /// reference so both locales may release it.
+    /// The shared implementation is copied by pointer and given one more reference, so both locales
+    /// may release it.
     /// </summary>
     public unsafe static std.locale* LocaleCopy(std.locale* target, std.locale* source)
     {
         int implementation = *(int*)source;
         *(int*)target = implementation;
-        hq(implementation);
+        LocaleAddReference(implementation);
         return target;
     }
 
@@ -180,13 +180,13 @@ internal partial class Module
     }
 
     /// <summary>
-    /// Writes character 10, a newline, then calls im on the same stream before returning it for
+    /// Writes character 10, a newline, then flushes the same stream before returning it for
     /// chaining.
     /// </summary>
     public unsafe static std.basic_ostream* EndLine(std.basic_ostream* stream)
     {
-        il(stream, 10);
-        im(stream);
+        StreamPut(stream, 10);
+        StreamFlush(stream);
         return stream;
     }
 
@@ -208,11 +208,11 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void oj(std._Lockit* p0);
+    public unsafe extern static void LockitDestroy(std._Lockit* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std._Lockit* ok(std._Lockit* p0, int p1);
+    public unsafe extern static std._Lockit* LockitCreate(std._Lockit* p0, int p1);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -220,11 +220,11 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void om(std.ios_base* p0, int p1, bool p2);
+    public unsafe extern static void IosClear(std.ios_base* p0, int p1, bool p2);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void oo(std._Mutex* p0);
+    public unsafe extern static void MutexLock(std._Mutex* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -232,7 +232,7 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void op(std._Mutex* p0);
+    public unsafe extern static void MutexUnlock(std._Mutex* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -370,7 +370,7 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void pa(exception* p0);
+    public unsafe extern static void ExceptionDestroy(exception* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -382,11 +382,11 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static exception* pc(exception* p0, exception* p1);
+    public unsafe extern static exception* ExceptionCreate(exception* p0, exception* p1);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static exception* pc(exception* p0);
+    public unsafe extern static exception* ExceptionCreate(exception* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
@@ -414,7 +414,7 @@ internal partial class Module
         *(int*)((nint)text + 20) = 0;
         *(sbyte*)((nint)text + 4) = 0;
         uint length = strlen(chars);
-        iy(text, chars, length);
+        StringAssign(text, chars, length);
         return text;
     }
 
@@ -425,7 +425,7 @@ internal partial class Module
         *(sbyte*)((nint)text + 4) = 0;
         // Position 0 with length uint.MaxValue copies the whole source, since the count is clipped
         // to what remains.
-        iy(text, source, 0u, uint.MaxValue);
+        StringAssign(text, source, 0u, uint.MaxValue);
         return text;
     }
 
@@ -487,7 +487,7 @@ internal partial class Module
     public unsafe static std.basic_string* StringAssign(std.basic_string* text, sbyte* chars)
     {
         uint length = strlen(chars);
-        return iy(text, chars, length);
+        return StringAssign(text, chars, length);
     }
 
     public unsafe static uint StringMaxSize(std.basic_string* text)
@@ -548,14 +548,14 @@ internal partial class Module
         if (state != 0)
         {
             int combined = *(int*)((nint)stream + 8) | state;
-            om((std.ios_base*)stream, *(int*)((nint)stream + 40) == 0 ? combined | 4 : combined, reraise);
+            IosClear((std.ios_base*)stream, *(int*)((nint)stream + 40) == 0 ? combined | 4 : combined, reraise);
         }
     }
 
     public unsafe static void IosClearState(std.basic_ios* stream, int state, [MarshalAs(UnmanagedType.U1)] bool reraise)
     {
         // Replaces the state instead of combining, still forcing bit 4 when there is no buffer.
-        om((std.ios_base*)stream, *(int*)((nint)stream + 40) == 0 ? state | 4 : state, reraise);
+        IosClear((std.ios_base*)stream, *(int*)((nint)stream + 40) == 0 ? state | 4 : state, reraise);
     }
 
     public unsafe static std.basic_streambuf* IosBuffer(std.basic_ios* stream)
@@ -575,12 +575,12 @@ internal partial class Module
 
     public unsafe static void StreamBufferLock(std.basic_streambuf* buffer)
     {
-        oo((std._Mutex*)((nint)buffer + 4));
+        MutexLock((std._Mutex*)((nint)buffer + 4));
     }
 
     public unsafe static void StreamBufferUnlock(std.basic_streambuf* buffer)
     {
-        op((std._Mutex*)((nint)buffer + 4));
+        MutexUnlock((std._Mutex*)((nint)buffer + 4));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -597,7 +597,7 @@ internal partial class Module
 
     public unsafe static std.set.iterator* SetFind(std.set* set, std.set.iterator* iterator, int* key)
     {
-        *(std._Tree_nod._Node**)iterator = ku(set, key);
+        *(std._Tree_nod._Node**)iterator = SetFindNode(set, key);
         return iterator;
     }
 
@@ -665,13 +665,13 @@ internal partial class Module
 
     public unsafe static std.set.iterator* IteratorIncrement(std.set.iterator* iterator)
     {
-        lo((std.set.const_iterator*)iterator);
+        IteratorStepForward((std.set.const_iterator*)iterator);
         return iterator;
     }
 
     public unsafe static std.set.iterator* IteratorDecrement(std.set.iterator* iterator)
     {
-        ly((std.set.const_iterator*)iterator);
+        IteratorStepBack((std.set.const_iterator*)iterator);
         return iterator;
     }
 
@@ -688,13 +688,13 @@ internal partial class Module
 
     public unsafe static std.set.const_iterator* ConstIteratorIncrement(std.set.const_iterator* iterator)
     {
-        lo(iterator);
+        IteratorStepForward(iterator);
         return iterator;
     }
 
     public unsafe static std.set.const_iterator* ConstIteratorDecrement(std.set.const_iterator* iterator)
     {
-        ly(iterator);
+        IteratorStepBack(iterator);
         return iterator;
     }
 
@@ -1070,35 +1070,35 @@ internal partial class Module
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std.basic_string* iy(std.basic_string* p0, sbyte* p1, uint p2);
+    public unsafe extern static std.basic_string* StringAssign(std.basic_string* p0, sbyte* p1, uint p2);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std.basic_string* iy(std.basic_string* p0, std.basic_string* p1, uint p2, uint p3);
+    public unsafe extern static std.basic_string* StringAssign(std.basic_string* p0, std.basic_string* p1, uint p2, uint p3);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std._Tree_nod._Node* ku(std.set* p0, int* p1);
+    public unsafe extern static std._Tree_nod._Node* SetFindNode(std.set* p0, int* p1);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void lo(std.set.const_iterator* p0);
+    public unsafe extern static void IteratorStepForward(std.set.const_iterator* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void ly(std.set.const_iterator* p0);
+    public unsafe extern static void IteratorStepBack(std.set.const_iterator* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void il(std.basic_ostream* p0, sbyte p1);
+    public unsafe extern static void StreamPut(std.basic_ostream* p0, sbyte p1);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void im(std.basic_ostream* p0);
+    public unsafe extern static void StreamFlush(std.basic_ostream* p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void hq(int p0);
+    public unsafe extern static void LocaleAddReference(int p0);
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
     [SuppressUnmanagedCodeSecurity()]
