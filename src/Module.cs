@@ -10,12 +10,12 @@ internal partial class Module
 
     public static float fabsf(float _X)
     {
-        return (float)Math.Abs(_X);
+        return Math.Abs(_X);
     }
 
     public static float floorf(float _X)
     {
-        return (float)floor(_X);
+        return floor(_X);
     }
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
@@ -29,7 +29,7 @@ internal partial class Module
 
     public static float abs(float _X)
     {
-        return (float)Math.Abs(_X);
+        return Math.Abs(_X);
     }
 
     public unsafe static int ImageWidth(Fl_Image* image)
@@ -260,17 +260,17 @@ internal partial class Module
     /// </summary>
     public unsafe static void FloatImageDestroy(CFloatImage* image)
     {
-        Module.RefCntMemRelease((CRefCntMem*)((nint)image + 48));
+        RefCntMemRelease((CRefCntMem*)((nint)image + 48));
     }
 
     public unsafe static void ImageDestroy(CImage* image)
     {
-        Module.RefCntMemRelease((CRefCntMem*)((nint)image + 48));
+        RefCntMemRelease((CRefCntMem*)((nint)image + 48));
     }
 
     public unsafe static void IntImageDestroy(CIntImage* image)
     {
-        Module.RefCntMemRelease((CRefCntMem*)((nint)image + 48));
+        RefCntMemRelease((CRefCntMem*)((nint)image + 48));
     }
 
     /// <summary>
@@ -294,7 +294,7 @@ internal partial class Module
 
     public unsafe static void ByteImageDestroy(CByteImage* image)
     {
-        Module.RefCntMemRelease((CRefCntMem*)((nint)image + 48));
+        RefCntMemRelease((CRefCntMem*)((nint)image + 48));
     }
 
     [DllImport("*", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
@@ -413,8 +413,7 @@ internal partial class Module
         *(int*)((nint)text + 24) = 15;
         *(int*)((nint)text + 20) = 0;
         *(sbyte*)((nint)text + 4) = 0;
-        uint length = strlen(chars);
-        StringAssign(text, chars, length);
+        StringAssign(text, chars, strlen(chars));
         return text;
     }
 
@@ -486,8 +485,7 @@ internal partial class Module
 
     public unsafe static std.basic_string* StringAssign(std.basic_string* text, sbyte* chars)
     {
-        uint length = strlen(chars);
-        return StringAssign(text, chars, length);
+        return StringAssign(text, chars, strlen(chars));
     }
 
     public unsafe static uint StringMaxSize(std.basic_string* text)
@@ -502,11 +500,7 @@ internal partial class Module
         // not including position size, which lets an assignment detect that its source overlaps
         // its own buffer.
         sbyte* data = 16u <= (uint)(*(int*)((nint)text + 24)) ? (sbyte*)(*(int*)((nint)text + 4)) : (sbyte*)((nint)text + 4);
-        if (!(chars < data) && chars < data + *(int*)((nint)text + 20))
-        {
-            return true;
-        }
-        return false;
+        return chars >= data && chars < data + *(int*)((nint)text + 20);
     }
 
     public unsafe static std._String_val* StringValueCreate(std._String_val* value, std.char_allocator* allocator)
@@ -526,7 +520,7 @@ internal partial class Module
 
     public unsafe static void CharDeallocate(std.char_allocator* allocator, sbyte* chars, uint count)
     {
-        delete((void*)chars);
+        delete(chars);
     }
 
     public unsafe static sbyte* CharAllocate(std.char_allocator* allocator, uint count)
@@ -615,7 +609,7 @@ internal partial class Module
         {
             SetErase(set, (std._Tree_nod._Node*)(*(int*)((nint)node + 8)));
             node = (std._Tree_nod._Node*)(*(int*)node);
-            delete((void*)root);
+            delete(root);
             root = node;
         }
     }
@@ -796,7 +790,7 @@ internal partial class Module
 
     public unsafe static void NodeDeallocate(std.node_allocator* allocator, std._Tree_nod._Node* node, uint count)
     {
-        delete((void*)node);
+        delete(node);
     }
 
     public unsafe static void NodeDestroy(std.node_allocator* allocator, std._Tree_nod._Node* node)
@@ -917,7 +911,7 @@ internal partial class Module
             {
                 if (!docConstructed)
                 {
-                    delete((void*)docMemory);
+                    delete(docMemory);
                 }
             }
             doc = createdDoc;
@@ -936,7 +930,7 @@ internal partial class Module
             {
                 if (!uiConstructed)
                 {
-                    delete((void*)uiMemory);
+                    delete(uiMemory);
                 }
             }
             ui = createdUI;

@@ -21,13 +21,13 @@ internal partial class Module
 
         Fl_Menu_Item* items = (Fl_Menu_Item*)@new(11u * 28u);
         MenuItemSet(items, 0, "&File", null, 0, 0x40);
-        MenuItemSet(items, 1, "&Load Image...", (delegate* unmanaged[Cdecl]<Fl_Widget*, void*, void>)&LoadImageChosen, 0, 0);
-        MenuItemSet(items, 2, "E&xit", (delegate* unmanaged[Cdecl]<Fl_Widget*, void*, void>)&ExitChosen, 0, 0);
+        MenuItemSet(items, 1, "&Load Image...", &LoadImageChosen, 0, 0);
+        MenuItemSet(items, 2, "E&xit", &ExitChosen, 0, 0);
         MenuItemSet(items, 4, "&Step", null, 0, 0x40);
-        MenuItemSet(items, 5, "1 Smooth", (delegate* unmanaged[Cdecl]<Fl_Widget*, void*, void>)&StepChosen, 1, 8);
-        MenuItemSet(items, 6, "2 Gradient", (delegate* unmanaged[Cdecl]<Fl_Widget*, void*, void>)&StepChosen, 2, 8);
-        MenuItemSet(items, 7, "3 Thin", (delegate* unmanaged[Cdecl]<Fl_Widget*, void*, void>)&StepChosen, 3, 8);
-        MenuItemSet(items, 8, "4 Edges", (delegate* unmanaged[Cdecl]<Fl_Widget*, void*, void>)&StepChosen, 4, 8 | 4);
+        MenuItemSet(items, 5, "1 Smooth", &StepChosen, 1, 8);
+        MenuItemSet(items, 6, "2 Gradient", &StepChosen, 2, 8);
+        MenuItemSet(items, 7, "3 Thin", &StepChosen, 3, 8);
+        MenuItemSet(items, 8, "4 Edges", &StepChosen, 4, 8 | 4);
         // Items 3, 9 and 10 stay zero: the ends of File, of Step and of the menu.
         MenuSetItems(menuBar, items);
 
@@ -128,7 +128,7 @@ internal partial class Module
     {
         PROJECT1UI* owner = (PROJECT1UI*)WidgetUserData((Fl_Widget*)WidgetParent(menu));
         PROJECT1Doc* document = (PROJECT1Doc*)(*(int*)owner);
-        DocSetStep(document, (int)(nint)data);
+        DocSetStep(document, (int)data);
         DocRecompute(document);
     }
 
