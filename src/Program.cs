@@ -16,7 +16,7 @@ internal static class Program
             name == "*" ? NativeLibrary.Load(Path.Combine(AppContext.BaseDirectory, "libstubs.so")) : IntPtr.Zero);
     }
 
-    private static unsafe int Main(string[] args)
+    internal static unsafe int Main(string[] args)
     {
         // argv as a C start hands it on: the program name first, then the arguments, then null.
         int argc = args.Length + 1;

@@ -1,13 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Xunit;
 
 // The native side (FLTK, the low-memory region) is one per process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public unsafe class EdgeTests
+public class EdgeTests
 {
     private static readonly string Folder = Directory.CreateTempSubdirectory().FullName;
 
@@ -32,16 +31,8 @@ public unsafe class EdgeTests
         return path;
     }
 
-    private static int RunMain(params string[] args)
-    {
-        sbyte** argv = stackalloc sbyte*[args.Length + 2];
-        argv[0] = (sbyte*)Marshal.StringToCoTaskMemUTF8("Program");
-        for (int index = 0; index < args.Length; index++)
-        {
-            argv[index + 1] = (sbyte*)Marshal.StringToCoTaskMemUTF8(args[index]);
-        }
-        return Module.main(args.Length + 1, argv);
-    }
+    // The program's own start, which hands argv on to Module.main.
+    private static int RunMain(params string[] args) => Program.Main(args);
 
     /// <summary>Runs the batch job and returns the PGM's pixels, rows of 24.</summary>
     private static byte[] Edges(string input, string step)
